@@ -371,7 +371,7 @@ namespace NewDatabaseSupport
             }
             catch (OutOfMemoryException)
             {
-                MaxItemsLimitReached = false;
+                MaxItemsLimitReached = true;
             }
         }
 

@@ -1,0 +1,9 @@
+namespace SearchTableWorks
+{
+    public enum CategoryType
+    {
+        Text,
+        Numeric,
+        Id
+    }
+}

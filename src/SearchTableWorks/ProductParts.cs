@@ -1,0 +1,7 @@
+namespace SearchTableWorks
+{
+    public enum ProductParts
+    {
+        None
+    }
+}

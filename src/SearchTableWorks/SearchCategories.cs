@@ -1,0 +1,9 @@
+namespace SearchTableWorks
+{
+    public enum SearchCategories
+    {
+        None,
+        NrLampsAndPower,
+        NrLampsAndNameAndPower
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Structure
+{
+    public class SelectionChangedArgs : EventArgs
+    {
+    }
+}
