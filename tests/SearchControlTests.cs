@@ -54,6 +54,10 @@ namespace Tests
             Assert.Equal(new[] { "*", "5", "10", "40" }, ItemsOf(Box(CategoryType.Numeric)));
             Assert.Equal(new[] { "*", "K1", "K2", "K3" }, ItemsOf(Box(CategoryType.Id)));
 
+            var numeric = new SearchBox(ProductParts.None, SearchCategories.None, CategoryType.Numeric);
+            numeric.FillBox(Table(new object[] { 1, SearchCategories.None, "a", 5.0, "K1" }, new object[] { 2, SearchCategories.None, "b", null, "K2" }));
+            Assert.Equal(new[] { "*", "", "5" }, ItemsOf(numeric));
+
             var box = Box();
             box.FillBox(null);
             var withoutValues = Articles();
@@ -63,8 +67,8 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(false, new[] { "*", "1 x 58W", "2 x 18W", "2 x 36W", "4 x 14W", "10 x 5W" })]
-        [InlineData(true, new[] { "*", "2 x 18W", "10 x 5W", "4 x 14W", "1 x 58W", "2 x 36W" })]
+        [InlineData(false, new[] { "*", "1 x 58W", "2 x 18W", "2 x 36W", "3 x 8W", "4 x 14W", "10 x 5W" })]
+        [InlineData(true, new[] { "*", "3 x 8W", "2 x 18W", "10 x 5W", "4 x 14W", "1 x 58W", "2 x 36W" })]
         public void LampValuesAreOrderedByLampCountOrTotalPower(bool byTotalPower, string[] expected)
         {
             var lamps = SearchCategories.NrLampsAndPower;
@@ -74,7 +78,8 @@ namespace Tests
                 new object[] { 2, lamps, "10 x 5W", 50.0, "L2" },
                 new object[] { 3, lamps, "1 x 58W", 58.0, "L3" },
                 new object[] { 4, lamps, "4 x 14W", 56.0, "L4" },
-                new object[] { 5, lamps, "2 x 18W", 36.0, "L5" }));
+                new object[] { 5, lamps, "2 x 18W", 36.0, "L5" },
+                new object[] { 6, lamps, "3 x 8W", null, "L6" }));
             Assert.Equal(expected, ItemsOf(box));
         }
 

@@ -253,17 +253,17 @@ namespace NewDatabaseSupport
             }
             if (CategoryType == CategoryType.Numeric)
             {
-                var list = new List<KeyValuePair<int, double>>();
+                var list = new List<KeyValuePair<int, double?>>();
                 foreach (var pair in _completeList)
                 {
-                    list.Add(new KeyValuePair<int, double>(pair.Key, Convert.ToDouble(pair.Value)));
+                    list.Add(new KeyValuePair<int, double?>(pair.Key, pair.Value == string.Empty ? (double?)null : Convert.ToDouble(pair.Value)));
                 }
                 var ordered = list.OrderBy(x => x.Value);
 
                 _completeList.Clear();
                 foreach (var pair in ordered)
                 {
-                    _completeList.Add(new KeyValuePair<int, string>(pair.Key, pair.Value.ToString()));
+                    _completeList.Add(new KeyValuePair<int, string>(pair.Key, Convert.ToString(pair.Value)));
                 }
             }
             else
@@ -290,7 +290,7 @@ namespace NewDatabaseSupport
                         }
 
                         var articleNodeId = Convert.ToInt32(row["ArticleNodeId"]);
-                        var numericValue = Convert.ToDouble(row["NumericValue"]);
+                        var numericValue = row["NumericValue"] == DBNull.Value ? 0 : Convert.ToDouble(row["NumericValue"]);
                         var value = Convert.ToString(row["Value"]);
 
                         dataCorpus.Add(new KeyValuePair<int, Tuple<string, double>>(articleNodeId, new Tuple<string, double>(value, numericValue)));
