@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
-using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -360,10 +359,10 @@ namespace NewDatabaseSupport
                     Items.Add(pair.Value);
                     if (AutoSetDropDownWidth)
                     {
-                        var size = (SizeF)TextRenderer.MeasureText(pair.Value, Font);
+                        var size = TextRenderer.MeasureText(pair.Value, Font);
                         if (size.Width > _maxItemWidth)
                         {
-                            _maxItemWidth = (int)size.Width;
+                            _maxItemWidth = size.Width;
                         }
                     }
                 }
