@@ -116,7 +116,7 @@ namespace NewDatabaseSupport
 
             _allArticleNodeIds = new List<int>();
 
-            var dict = new Dictionary<int, short>();
+            var addedArticleNodeIds = new Dictionary<int, short>();
             _completeList.Clear();
             var productPart = ProductPart.ToString();
             var category = Category.ToString();
@@ -128,9 +128,9 @@ namespace NewDatabaseSupport
                 var articleNodeCategory = Convert.ToString(row["Category"]);
 
 
-                if (!dict.ContainsKey(articleNodeId))
+                if (!addedArticleNodeIds.ContainsKey(articleNodeId))
                 {
-                    dict.Add(articleNodeId, 0);
+                    addedArticleNodeIds.Add(articleNodeId, 0);
                     _allArticleNodeIds.Add(articleNodeId);
                 }
 
@@ -275,7 +275,7 @@ namespace NewDatabaseSupport
                     var productPart = ProductPart.ToString();
                     var category = Category.ToString();
 
-                    var dataCorpus = new List<KeyValuePair<int, Tuple<string, double>>>();
+                    var lampValues = new List<KeyValuePair<int, Tuple<string, double>>>();
 
                     foreach (DataRow row in _dataTable.Rows)
                     {
@@ -292,13 +292,13 @@ namespace NewDatabaseSupport
                         var numericValue = row["NumericValue"] == DBNull.Value ? 0 : Convert.ToDouble(row["NumericValue"]);
                         var value = Convert.ToString(row["Value"]);
 
-                        dataCorpus.Add(new KeyValuePair<int, Tuple<string, double>>(articleNodeId, new Tuple<string, double>(value, numericValue)));
+                        lampValues.Add(new KeyValuePair<int, Tuple<string, double>>(articleNodeId, new Tuple<string, double>(value, numericValue)));
 
                     }
 
                     if (OrderByTotalLampPower)
                     {
-                        var sortedList = dataCorpus.OrderBy(x => x.Value.Item2);
+                        var sortedList = lampValues.OrderBy(x => x.Value.Item2);
 
                         _completeList.Clear();
                         foreach (var pair in sortedList)
@@ -308,7 +308,7 @@ namespace NewDatabaseSupport
                     }
                     else
                     {
-                        var sortedList = dataCorpus.OrderBy(x => GetNumberOfLamps(x.Value.Item1)).ThenBy(x => x.Value.Item2);
+                        var sortedList = lampValues.OrderBy(x => GetNumberOfLamps(x.Value.Item1)).ThenBy(x => x.Value.Item2);
 
                         _completeList.Clear();
                         foreach (var pair in sortedList)

@@ -13,7 +13,7 @@ namespace NewDatabaseSupport
         private readonly List<KeyValuePair<int, string>> _completeList;
         private List<int> _foundIds;
 
-        public SearchListButton(SearchTableWorks.ProductParts part, SearchCategories cat, CategoryType type):this()
+        public SearchListButton(ProductParts part, SearchCategories cat, CategoryType type):this()
         {
             ProductPart = part;
             Category = cat;
@@ -100,23 +100,23 @@ namespace NewDatabaseSupport
 
         public void FillBox(DataTable table)
         {
-            var box = "Value";
+            var whatToShow = "Value";
             switch (CategoryType)
             {
                 case CategoryType.Text:
-                    box = "Value";
+                    whatToShow = "Value";
                     break;
                 case CategoryType.Numeric:
-                    box = "NumericValue";
+                    whatToShow = "NumericValue";
                     break;
                 case CategoryType.Id:
-                    box = "ID";
+                    whatToShow = "ID";
                     break;
             }
             var rows = table.Select(string.Format("ProductPart = '{0}' AND Category = '{1}'", ProductPart, Category));
             foreach (DataRow row in rows)
             {
-                _completeList.Add(new KeyValuePair<int, string>(Convert.ToInt32(row["ArticleNodeId"]), (row[box] ?? string.Empty).ToString()));
+                _completeList.Add(new KeyValuePair<int, string>(Convert.ToInt32(row["ArticleNodeId"]), (row[whatToShow] ?? string.Empty).ToString()));
             }
             _foundIds = _completeList.ConvertAll(GetKey);
             IsInitialized = true;
